@@ -165,8 +165,8 @@ namespace RegClass
         private void CheckOrCreateMenuDirectory()
         {
             string[] files = null;
-            string menuSubPath = "\\Land4424\\Menu";
-            string menuDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + menuSubPath;
+            string menuSubPath = Path.Combine("Land4424", "Menu");
+            string menuDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), menuSubPath);
             try
             {
                 if (!Directory.Exists(menuDir))
@@ -649,6 +649,7 @@ namespace RegClass
             if (stat != 0)
             {
                 Log("Error: " + stat.ToString() + " ; Checkout of product " + prod + " failed: " + RLM.marshalToString(RLM.rlm_errstring(license, handle, new byte[512])), true);
+                license = IntPtr.Zero;
                 result = stat;
             }
             else
@@ -970,13 +971,13 @@ namespace RegClass
 
         private void LoadLand4Menu()
         {
-            string menuSubPath = "\\Land4424\\Menu";
-            string menuDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + menuSubPath;
+            string menuSubPath = Path.Combine("Land4424", "Menu");
+            string menuDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), menuSubPath);
             string menuFile = "";
-            string dkFile = menuDir + "\\land4dk.cuix";
-            string ukFile = menuDir + "\\land4uk.cuix";
-            string seFile = menuDir + "\\land4se.cuix";
-            string deFile = menuDir + "\\land4de.cuix";
+            string dkFile = Path.Combine(menuDir, "land4dk.cuix");
+            string ukFile = Path.Combine(menuDir, "land4uk.cuix");
+            string seFile = Path.Combine(menuDir, "land4se.cuix");
+            string deFile = Path.Combine(menuDir, "land4de.cuix");
             Editor ed = AcApp.DocumentManager.MdiActiveDocument.Editor;
             try
             {
@@ -990,7 +991,7 @@ namespace RegClass
                 else
                 {
                     menuFile = GetMenuFileNameFromCulture();
-                    string menuPath = menuDir + "\\" + menuFile;
+                    string menuPath = Path.Combine(menuDir, menuFile);
                     string lispPath = menuPath.Replace('\\', '/');
                     if (File.Exists(menuPath))
                         LoadMyCui(lispPath);
@@ -1008,25 +1009,25 @@ namespace RegClass
         {
             Document doc = AcApp.DocumentManager.MdiActiveDocument;
             Editor ed = AcApp.DocumentManager.MdiActiveDocument.Editor;
-            string menuSubPath = "\\Land4424\\Menu";
-            string menuDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + menuSubPath;
+            string menuSubPath = Path.Combine("Land4424", "Menu");
+            string menuDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), menuSubPath);
             string menuPath = menuDir;
             switch (lang)
             {
                 case "DK":
-                    menuPath += "\\land4dk.cuix";
+                    menuPath = Path.Combine(menuDir, "land4dk.cuix");
                     break;
                 case "UK":
-                    menuPath += "\\land4uk.cuix";
+                    menuPath = Path.Combine(menuDir, "land4uk.cuix");
                     break;
                 case "SE":
-                    menuPath += "\\land4se.cuix";
+                    menuPath = Path.Combine(menuDir, "land4se.cuix");
                     break;
                 case "DE":
-                    menuPath += "\\land4de.cuix";
+                    menuPath = Path.Combine(menuDir, "land4de.cuix");
                     break;
                 default:
-                    menuPath += "\\land4dk.cuix";
+                    menuPath = Path.Combine(menuDir, "land4dk.cuix");
                     break;
             }
             try
@@ -1081,12 +1082,12 @@ namespace RegClass
         private bool IsLand4MenuLoaded()
         {
             bool loaded = false;
-            string menuSubPath = "\\Land4424\\Menu";
-            string menuDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + menuSubPath;
-            string dkFile = menuDir + "\\land4dk.cuix";
-            string ukFile = menuDir + "\\land4uk.cuix";
-            string seFile = menuDir + "\\land4se.cuix";
-            string deFile = menuDir + "\\land4de.cuix";
+            string menuSubPath = Path.Combine("Land4424", "Menu");
+            string menuDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), menuSubPath);
+            string dkFile = Path.Combine(menuDir, "land4dk.cuix");
+            string ukFile = Path.Combine(menuDir, "land4uk.cuix");
+            string seFile = Path.Combine(menuDir, "land4se.cuix");
+            string deFile = Path.Combine(menuDir, "land4de.cuix");
             try
             {
                 PartialCuiFileCollection partials = new CustomizationSection(AcApp.GetSystemVariable("MENUNAME") + ".cuix").PartialCuiFiles;
@@ -1175,12 +1176,12 @@ namespace RegClass
                         }
                         else
                         {
-                            string[] parts = entry.Split(new char[] { '\\' });
+                            string[] parts = entry.Split(new char[] { Path.DirectorySeparatorChar });
                             for (int i = 0; i < parts.Length - 1; i++)
                             {
                                 oldPath += parts[i];
                                 if (i < parts.Length - 2)
-                                    oldPath += "\\";
+                                    oldPath += Path.DirectorySeparatorChar;
                             }
                         }
                     }
@@ -1200,8 +1201,8 @@ namespace RegClass
             oldPath = OldLand4PathLoaded();
             if (oldPath != "")
             {
-                string menuSubPath = "\\Land4424\\Menu";
-                string menuDir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + menuSubPath;
+                string menuSubPath = Path.Combine("Land4424", "Menu");
+                string menuDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), menuSubPath);
                 if (!oldPath.ToUpper().Equals(currentPath.ToUpper()) && !oldPath.ToUpper().Equals(menuDir.ToUpper()))
                 {
                     UnloadLand4Menu();
@@ -1382,7 +1383,7 @@ namespace RegClass
         {
             if (toFile)
             {
-                string logFile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Land4424Log.txt";
+                string logFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Land4424Log.txt");
                 StreamWriter writer;
                 if (!File.Exists(logFile))
                     writer = new StreamWriter(logFile);

@@ -4,13 +4,9 @@ using System.Drawing.Printing;
 using System.Windows;
 using System.Windows.Forms;
 
-using Autodesk.AutoCAD.Windows;
 using HWND = System.IntPtr;
-using acWfw = Autodesk.AutoCAD.Windows;
-using acGe = Autodesk.AutoCAD.Geometry;
 
 using Autodesk.AutoCAD.ApplicationServices;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;

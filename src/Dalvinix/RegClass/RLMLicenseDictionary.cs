@@ -15,6 +15,7 @@ namespace RegClass
         //Constructor for data in drawing file
         public RLMLicenseDictionary(Document acDoc)
         {
+            IsValid = RLMLicense.GetLicenseData();
             if (acDoc.UserData[configKey] == null)
             {
                 acDoc.UserData.Add(configKey, this);
