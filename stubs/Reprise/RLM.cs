@@ -13,7 +13,7 @@ namespace Reprise
     {
         // Status of a checkout that this stand-in server refuses: no licence free.
         public const int NoLicenseFree = -22;
-        // Status of a licence file that could not be read.
+        // Status of a licence file that could not be read, or that is not text.
         public const int CannotRead = -101;
 
         private class Item
@@ -52,10 +52,13 @@ namespace Reprise
             Item handle = new Item();
             try
             {
-                // A product line: LICENSE isv product version expiry ...
-                foreach (string line in File.ReadAllLines(licenseFile))
+                // A licence file is text; a product line: LICENSE isv product version expiry ...
+                string text = File.ReadAllText(licenseFile);
+                if (text.Contains("\0"))
+                    handle.Stat = CannotRead;
+                foreach (string line in text.Split('\n'))
                 {
-                    string[] words = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] words = line.Split(new char[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
                     if (words.Length >= 5 && words[0].Equals("LICENSE", StringComparison.OrdinalIgnoreCase))
                         handle.Products.Add(new string[] { words[2], words[3], words[4] });
                 }

@@ -82,6 +82,14 @@ namespace RegClass.Tests
             Load();
         }
 
+        // Land4's menus where LL4 copies them, as an installed Land4 has them.
+        protected static void InstallMenus()
+        {
+            Directory.CreateDirectory(MenuFolder);
+            foreach (string menu in Directory.GetFiles(Path.Combine(PluginFolder, "Menu")))
+                File.Copy(menu, Path.Combine(MenuFolder, Path.GetFileName(menu)), true);
+        }
+
         protected void Load()
         {
             ExtensionLoader.Load(Path.Combine(PluginFolder, "RegClass.dll"));
@@ -132,10 +140,7 @@ namespace RegClass.Tests
                 return;
             seen.Add(form);
             List<WinForms.Control> controls = Controls(form).ToList();
-            List<WinForms.Button> buttons = controls.OfType<WinForms.Button>().Where(b => b.Visible && b.Text != "").ToList();
-            Dialogs.Add(string.Join(" | ", new[] { form.Text, form.Size.ToString() }
-                .Concat(controls.Where(c => (c is WinForms.RichTextBox || c is WinForms.Label) && c.Visible).Select(c => c.Text.Trim()))
-                .Concat(buttons.Select(b => "[" + b.Text + "]"))));
+            Dialogs.Add(Describe(form));
             string answer = answers.Count > 0 ? answers.Dequeue() : "Cancel";
             WinForms.ComboBox fileName = controls.OfType<WinForms.ComboBox>().FirstOrDefault(c => c.GetType() == typeof(WinForms.ComboBox) && c.DropDownStyle == WinForms.ComboBoxStyle.DropDown);
             if (fileName != null && answer != "Cancel")
@@ -143,11 +148,22 @@ namespace RegClass.Tests
                 fileName.Text = answer;
                 answer = "Open";
             }
-            WinForms.Button button = buttons.FirstOrDefault(b => b.Text == answer);
+            WinForms.Button button = controls.OfType<WinForms.Button>().FirstOrDefault(b => b.Visible && b.Text == answer);
             if (button != null)
                 button.PerformClick();
             else
                 form.DialogResult = WinForms.DialogResult.Cancel;
+        }
+
+        // Title | size | the visible texts | [each visible button]
+        protected static string Describe(WinForms.Form form)
+        {
+            List<WinForms.Control> controls = Controls(form).Where(c => c.Visible && c.Text != "").ToList();
+            // Mono's message box draws its text itself.
+            FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return string.Join(" | ", new[] { form.Text, message != null ? (string)message.GetValue(form) : form.Width + "x" + form.Height }
+                .Concat(controls.Where(c => c is WinForms.RichTextBox || c is WinForms.Label).Select(c => c.Text.Trim()))
+                .Concat(controls.OfType<WinForms.Button>().Select(b => "[" + b.Text + "]")));
         }
 
         private static IEnumerable<WinForms.Control> Controls(WinForms.Control parent)
