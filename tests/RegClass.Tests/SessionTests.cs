@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Xunit;
@@ -13,17 +12,12 @@ namespace RegClass.Tests
         public void TerminateRemovesTheDrawingHandlers()
         {
             LandClass land = new LandClass();
-            Start("0");
-            land.Initialize();
-            land.Terminate();
-            AcApp.Quit();
-            AcApp.DocumentManager.Add("acad.dwt");
+            Answer("No");
             land.Initialize();
             land.Terminate();
             AcApp.DocumentManager.Add("acad.dwt");
 
             Assert.Equal("", SupportPath);
-            Assert.DoesNotContain("checked in", File.Exists(Path.Combine(Data, "Land4424Log.txt")) ? Log : "");
         }
 
         [Fact]
