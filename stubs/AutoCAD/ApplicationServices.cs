@@ -216,12 +216,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public class DocumentCollectionEventArgs : EventArgs
     {
-        public DocumentCollectionEventArgs(Document document)
-        {
-            Document = document;
-        }
-
-        public Document Document { get; private set; }
     }
 
     public enum DocumentLockMode
@@ -277,7 +271,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
             documents.Add(document);
             MdiActiveDocument = document;
             if (DocumentCreated != null)
-                DocumentCreated(this, new DocumentCollectionEventArgs(document));
+                DocumentCreated(this, new DocumentCollectionEventArgs());
             return document;
         }
 
@@ -289,7 +283,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         internal void Close(Document document)
         {
             if (DocumentToBeDestroyed != null)
-                DocumentToBeDestroyed(this, new DocumentCollectionEventArgs(document));
+                DocumentToBeDestroyed(this, new DocumentCollectionEventArgs());
             documents.Remove(document);
             MdiActiveDocument = documents.Count > 0 ? documents[documents.Count - 1] : null;
         }
