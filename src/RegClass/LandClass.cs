@@ -266,6 +266,8 @@ namespace RegClass
                     {
                         if (e.GlobalCommandName.Equals("CUILOAD") || e.GlobalCommandName.Equals("MENUUNLOAD"))
                             isStartUp = false;
+                        AcApp.SetSystemVariable("CMDECHO", 1);
+                        AcApp.SetSystemVariable("FILEDIA", 1);
                     }
                     else if (AcadVersion >= 24)
                     {
@@ -953,7 +955,7 @@ namespace RegClass
                 case "DK":
                     menuFile = "land4dk.cuix";
                     break;
-                case "UK":
+                case "GB":
                     menuFile = "land4uk.cuix";
                     break;
                 case "SE":
@@ -1161,12 +1163,12 @@ namespace RegClass
             try
             {
                 PartialCuiFileCollection partials = new CustomizationSection(AcApp.GetSystemVariable("MENUNAME") + ".cuix").PartialCuiFiles;
-                if (partials.Contains(dkFile.ToLower()) || partials.Contains(ukFile.ToLower()) || partials.Contains(seFile.ToLower()) || partials.Contains(deFile.ToLower()))
+                if (partials.Cast<string>().Any(file => new[] { dkFile, ukFile, seFile, deFile }.Contains(Path.GetFileName(file).ToLower())))
                 {
                     foreach (string cuiFile in partials)
                     {
                         cuiPath = cuiFile.ToString();
-                        if (!cuiPath.ToUpper().Contains("LAND4424"))
+                        if (!cuiPath.ToUpper().Contains("LAND4424") && Path.GetFileName(cuiPath) != cuiPath)
                             continue;
 
                         string entry = cuiPath;

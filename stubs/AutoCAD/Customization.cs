@@ -39,10 +39,9 @@ namespace Autodesk.AutoCAD.Customization
     {
         internal readonly List<string> Files = new List<string>();
 
-        // A file name without a folder matches a partial CUI file of that name in any folder.
         public bool Contains(string fileName)
         {
-            return Files.Exists(file => file == fileName || (Path.GetFileName(fileName) == fileName && Path.GetFileName(file) == fileName));
+            return Files.Contains(fileName);
         }
 
         public IEnumerator GetEnumerator()

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -22,6 +23,7 @@ namespace RegClass.Tests
         {
             string loaded = null;
             string choice = Path.Combine(Data, "AutoCAD", "Profile", "Land4424Settings", "LoadLand4");
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
             Start("0");
             AcApp.DocumentManager.MdiActiveDocument.CommandEnded += (sender, e) => loaded = loaded ?? (e.GlobalCommandName == "CUILOAD" ? File.ReadAllText(MainMenuFile).Trim() : null);
             Answer("Continue with unlicensed version");
@@ -30,7 +32,7 @@ namespace RegClass.Tests
             Assert.Contains("Do you want to load 'Land4' application (Y/N)? : ", Output.ToString());
             Assert.Equal("1", File.ReadAllText(choice));
             Assert.Equal(new[] { "land4de.cuix", "land4dk.cuix", "land4se.cuix", "land4uk.cuix" }, Directory.GetFiles(MenuFolder).Select(Path.GetFileName).OrderBy(f => f));
-            Assert.Equal(Path.Combine(MenuFolder, "land4dk.cuix").ToLower(), loaded);
+            Assert.Equal(Path.Combine(MenuFolder, "land4uk.cuix").ToLower(), loaded);
             Assert.Contains("No valid Land4 license file found.", Assert.Single(Dialogs));
             Assert.Contains("'Land4' application can't be loaded due to a problem with a license file.", Output.ToString());
             Assert.Equal("", File.ReadAllText(MainMenuFile).Trim());

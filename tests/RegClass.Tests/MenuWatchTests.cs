@@ -64,6 +64,12 @@ namespace RegClass.Tests
             Assert.Equal(current, File.ReadAllText(MainMenuFile).Trim());
             Assert.Equal(";" + PluginFolder, SupportPath);
             Assert.Equal(";" + PluginFolder, AcApp.GetSystemVariable("TRUSTEDPATHS"));
+
+            SupportPath = ";" + MenuFolder + ";" + PluginFolder;
+            File.WriteAllText(MainMenuFile, "land4dk.cuix");
+            new LandClass().RemoveLand4OldVersion();
+
+            Assert.Equal(";" + MenuFolder + ";" + PluginFolder, SupportPath);
         }
     }
 }

@@ -12,14 +12,17 @@ namespace RegClass.Tests
         }
 
         [Fact]
-        public void StartWithoutLicenseFileWarnsAndMarksUnlicensed()
+        public void StartWithoutLicenseFileWarnsMarksUnlicensedAndUnloadsTheMenu()
         {
+            File.WriteAllText(MainMenuFile, Path.Combine(MenuFolder, "land4dk.cuix").ToLower());
             Answer("Continue with unlicensed version");
             Start("1");
 
             Assert.Equal(new[] { "Dalvinix Warning / Info | 500x200 | Obtain license from | www.vendor.example | No valid Land4 license file found. | [Load license file] | [Continue with unlicensed version]" }, Dialogs);
             Assert.False(LandClass.LicenseOk);
             Assert.Equal(0, LicenseRecord(AcApp.DocumentManager.MdiActiveDocument));
+            Assert.Equal("", File.ReadAllText(MainMenuFile).Trim());
+            Assert.Equal(new object[] { 1, 1 }, new[] { AcApp.GetSystemVariable("FILEDIA"), AcApp.GetSystemVariable("CMDECHO") });
         }
 
         [Fact]
