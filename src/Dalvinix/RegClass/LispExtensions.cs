@@ -17,14 +17,14 @@ namespace RegClass
     {
         public const short RTNONE = 5000;
         public const short RTREAL = 5001;
-        private const short RTPOshort = 5002;
+        private const short RTPOINT = 5002;
         public const short RTSHORT = 5003;
         private const short RTANG = 5004;
         public const short RTSTR = 5005;
         private const short RTENAME = 5006;
         private const short RTPICKS = 5007;
-        private const short RTORshort = 5008;
-        private const short RT3DPOshort = 5009;
+        private const short RTORINT = 5008;
+        private const short RT3DPOINT = 5009;
         private const short RTLONG = 5010;
         private const short RTVOID = 5014;
         private const short RTLB = 5016;
