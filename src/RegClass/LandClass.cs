@@ -831,9 +831,7 @@ namespace RegClass
                 if (!supportPath.Contains(currentPath))
                 {
                     supportPath = supportPath + ";" + currentPath;
-                    object[] args = new object[1];
-                    args[0] = supportPath;
-                    files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, args);
+                    files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, new object[] { supportPath });
                 }
             }
             catch (AcRx.Exception ex)
@@ -853,9 +851,7 @@ namespace RegClass
                 if (supportPath.Contains(currentPath))
                 {
                     supportPath = supportPath.Remove(supportPath.IndexOf(";" + currentPath), currentPath.Length + 1);
-                    object[] args = new object[1];
-                    args[0] = supportPath;
-                    files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, args);
+                    files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, new object[] { supportPath });
                 }
             }
             catch (AcRx.Exception ex)
@@ -883,9 +879,7 @@ namespace RegClass
                 if (supportPath.Contains(oldPath) && !oldPath.ToUpper().Equals(currentPath.ToUpper()))
                 {
                     supportPath = supportPath.Remove(supportPath.IndexOf(";" + oldPath), oldPath.Length + 1);
-                    object[] args = new object[1];
-                    args[0] = supportPath;
-                    files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, args);
+                    files.GetType().InvokeMember("SupportPath", BindingFlags.SetProperty, null, files, new object[] { supportPath });
                 }
             }
             catch (AcRx.Exception ex)
@@ -1167,18 +1161,17 @@ namespace RegClass
                 {
                     foreach (string cuiFile in partials)
                     {
-                        cuiPath = cuiFile.ToString();
+                        cuiPath = cuiFile;
                         if (!cuiPath.ToUpper().Contains("LAND4424") && Path.GetFileName(cuiPath) != cuiPath)
                             continue;
 
-                        string entry = cuiPath;
-                        if (entry.Equals(dkFile) || entry.Equals(ukFile) || entry.Equals(seFile) || entry.Equals(deFile))
+                        if (cuiPath.Equals(dkFile) || cuiPath.Equals(ukFile) || cuiPath.Equals(seFile) || cuiPath.Equals(deFile))
                         {
                             oldPath = currentPath;
                         }
                         else
                         {
-                            string[] parts = entry.Split(new char[] { Path.DirectorySeparatorChar });
+                            string[] parts = cuiPath.Split(new char[] { Path.DirectorySeparatorChar });
                             for (int i = 0; i < parts.Length - 1; i++)
                             {
                                 oldPath += parts[i];
